@@ -1,0 +1,21 @@
+/*
+ * Shakes the position for 1000 seconds at the set strength and kills the tween when the object is
+ * destroyed.
+ */
+using DG.Tweening;
+using UnityEngine;
+
+public class ShakingObjectP : MonoBehaviour
+{
+    [SerializeField] private float Strength;
+
+    private void Start()
+    {
+        transform.DOShakePosition(1000, Strength, 10, 90);
+    }
+
+    private void OnDestroy()
+    {
+        transform.DOKill();
+    }
+}

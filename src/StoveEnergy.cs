@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Stove stats asset: energy per tick, tick interval, price and lifetime.
+/// </summary>
+[CreateAssetMenu(fileName = "Stove", menuName = "Machines", order = 2)]
+public class StoveEnergy : ScriptableObject
+{
+    public int _EnergyIncreasingValue;
+    public float _TimeBetweenGivingEnergy;
+    public int _price;
+    public float LifeTime;
+}
