@@ -4,7 +4,7 @@ using UnityEngine;
 /// Stove stats asset: energy per tick, tick interval, price and lifetime.
 /// </summary>
 [CreateAssetMenu(fileName = "Stove", menuName = "Machines", order = 2)]
-public class StoveEnergy : ScriptableObject
+public class WheelEnergy : ScriptableObject
 {
     public int _EnergyIncreasingValue;
     public float _TimeBetweenGivingEnergy;

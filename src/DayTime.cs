@@ -1,0 +1,8 @@
+/// <summary>
+/// The two phases of DayCycle.
+/// </summary>
+public enum DayTime
+{
+    Day,
+    Night
+}
