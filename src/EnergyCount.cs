@@ -42,6 +42,8 @@ public class EnergyCount : MonoBehaviour
     private void Start()
     {
         StaticLights = Lights;
+        // The static list outlives the scene, so the lights of an earlier game are dropped here.
+        list.Clear();
         text = GetComponent<TMP_Text>();
         IsEnergyIncreasing = false;
     }

@@ -116,7 +116,7 @@ public class Raycaster : MonoBehaviour
             if (hit && hit.transform.tag == "Stove")
             {
                 InsectInStove stove = hit.transform.GetComponent<InsectInStove>();
-                if (!stove.IsInsectInStove)
+                if (!stove.IsInsectInStove && InsectsCount.count > 0)
                 {
                     stove.SetInsectTo();
 					text.gameObject.SetActive(false);
@@ -126,7 +126,7 @@ public class Raycaster : MonoBehaviour
             if (hit && hit.transform.tag == "Yaktor")
             {
                 YaktorEnergy yaktor = hit.transform.GetComponent<YaktorEnergy>();
-                if (!yaktor.IsInsectIn)
+                if (!yaktor.IsInsectIn && InsectsCount.count > 0)
                 {
                     yaktor.SetInsectTo();
 					text.gameObject.SetActive(false);

@@ -27,8 +27,8 @@ public class Timer : MonoBehaviour
     private List<UnityEventWithTimePoint> TimerEventsForInspector;
 
     /// <summary>
-    /// One-shot events are set to null after firing, so a subscriber added later throws;
-    /// OnEndOfTimer and OnBadEnd are recreated in OnEnable, the others only when the class loads.
+    /// One-shot events are set to null after firing, so a subscriber added later throws; they are
+    /// recreated in OnEnable, so each game gets them again.
     /// </summary>
     public static UnityEvent OnHalfOfTimer = new UnityEvent();
     public static List<UnityEventWithTimePoint> TimerEvents = new List<UnityEventWithTimePoint>();
@@ -55,6 +55,8 @@ public class Timer : MonoBehaviour
     {
         OnEndOfTimer = new UnityEvent();
         OnBadEnd = new UnityEvent();
+        OnHalfOfTimer = new UnityEvent();
+        TimerEventsIsNotNull = new UnityEvent();
         OnEndOfTimer.AddListener(QuitGameRef);
     }
     void Start()
