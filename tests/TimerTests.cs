@@ -1,0 +1,75 @@
+using System.Linq;
+using Xunit;
+
+public class TimerTests
+{
+    [Fact]
+    public void EditorButtonsKeepTheEventsFile()
+    {
+        using Game game = new Game();
+        string printed = game.Send("call Menu PlayGame Play", "wait 0.1",
+            "call Timer AddEvent 3", "call Timer AddEvent 5", "call Timer GetAllEvents",
+            "call Timer RemoveEventByTimePoint 5", "call Timer GetAllEvents",
+            "call Timer RemoveAllEvents", "call Timer GetAllEvents");
+        // Read back after each button: both points, then only 3, then none.
+        string[] events = printed.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")).ToArray();
+        Assert.Equal(new[] { "Event at 3", "Event at 5", "Event at 3" }, events);
+    }
+
+    [Fact]
+    public void PointsOutsideTheTimeAndRepeatedPointsAreRefused()
+    {
+        using Game game = new Game();
+        string printed = game.Send("call Menu PlayGame Play", "wait 0.1",
+            "call Timer AddEvent 700", "call Timer AddEvent -1", "call Timer AddEvent 3", "call Timer AddEvent 3", "call Timer GetAllEvents");
+        Assert.Equal(2, printed.Split('\n').Count(l => l.Contains("can't be bigger than Total time")));
+        Assert.Contains("You've already added this event", printed);
+        Assert.Single(printed.Split('\n'), l => l.StartsWith("Event at"));
+    }
+
+    [Fact]
+    public void ALaterGameFiresTheSavedPointOnceAndTheMusicChangesNearTheEnd()
+    {
+        string folder;
+        using (Game first = new Game())
+        {
+            first.Send("call Menu PlayGame Play", "wait 0.1", "call Timer AddEvent 3", "call UI Quit");
+            folder = first.DataFolder;
+        }
+        using Game game = new Game(folder);
+        string printed = game.Send(Game.Play);
+        Assert.DoesNotContain("IS WORKING", printed);
+        printed = game.Send("set TimerInput 5", "wait 3", "show", "show BeatTracker");
+        Assert.Single(printed.Split('\n'), l => l == "IS WORKING");
+        Assert.Single(printed.Split('\n'), l => l == "HALLLF");
+        Assert.Contains("event:/Music/Timer playing volume 1", printed);
+        Assert.DoesNotContain("event:/Music/Main playing", printed);
+        Assert.StartsWith("active True", Game.Shown(printed, "BeatTracker"));
+    }
+
+    [Fact]
+    public void AtZeroTheBadEndBurnsThePlaceAndQuits()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        string printed = game.Send("set TimerInput 2", "wait 5.5", "show", "show Fire(Clone)", "show Bulb1");
+        Assert.Contains("camera BadCamera", printed);
+        Assert.Contains("event:/Music/Sad playing", printed);
+        Assert.StartsWith("active True", Game.Shown(printed, "Fire(Clone)"));
+        Assert.Contains("Application quit", game.Send("wait 40"));
+    }
+
+    [Fact]
+    public void AMillionReachesTheHappyEndAndThenTheMenu()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        string printed = game.Send("set MoneyInput 1000000", "wait 0.1", "show");
+        Assert.NotNull(Game.Shown(printed, "HappyText"));
+        printed = game.Send("wait 5", "show");
+        Assert.NotNull(Game.Shown(printed, "Title"));
+        // Counters start again from zero in the next game.
+        printed = game.Send("call Menu PlayGame Play", "wait 1", "show");
+        Assert.Equal(0, Game.Number(printed, "MoneyText"));
+    }
+}
