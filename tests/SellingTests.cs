@@ -1,0 +1,61 @@
+using System.Linq;
+using Xunit;
+
+public class SellingTests
+{
+    static readonly string[] MakeEnergy = { "set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click", "wait 11" };
+    static readonly string[] GoToTable = { "mouse 8 2", "wait 0.1", "rclick", "wait 4.5" };
+
+    [Fact]
+    public void StampingThePaperSellsTheEnergyForTwiceItsValue()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        int energy = Game.Number(game.Send(MakeEnergy.Append("show").ToArray()), "EnergyText");
+        Assert.True(energy > 0);
+
+        string printed = game.Send(GoToTable.Append("show").Append("show Contract").ToArray());
+        Assert.Contains("camera Camera at (0, 100, -10) size 5", printed);
+        Assert.Contains("event:/SFX/OfficeMusic playing", printed);
+        Assert.StartsWith("active True", Game.Shown(printed, "Contract"));
+
+        printed = game.Send("mouse 5 98", "wait 0.1", "click", "wait 0.1", "mouse 0 100", "wait 0.1", "show Stamp", "click", "wait 3", "show");
+        Assert.StartsWith("active True, position (0, 100, 0)", Game.Shown(printed, "Stamp"));
+        Assert.Equal(2 * energy, Game.Number(printed, "MoneyText"));
+        Assert.Equal(0, Game.Number(printed, "EnergyText"));
+
+        printed = game.Send("wait 5", "show", "show Stamp");
+        Assert.Contains("camera Camera at (0, 0, -10)", printed);
+        Assert.Contains("event:/Music/Main playing volume 1", printed);
+        Assert.DoesNotContain("OfficeMusic", printed);
+        Assert.StartsWith("active True, position (5, 98, 0)", Game.Shown(printed, "Stamp"));
+        // Selling is possible again.
+        Assert.Contains("camera Camera at (0, 100, -10)", game.Send(MakeEnergy.Concat(GoToTable).Append("show").ToArray()));
+    }
+
+    [Fact]
+    public void LeavingTheTableWithoutSellingKeepsTheEnergyButNotWithTheStampInHand()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        int energy = Game.Number(game.Send(MakeEnergy.Append("show").ToArray()), "EnergyText");
+        game.Send(GoToTable);
+        string printed = game.Send("call Camera TableDisappearReference", "wait 4.5", "show");
+        Assert.Contains("camera Camera at (0, 0, -10)", printed);
+        Assert.Equal(energy, Game.Number(printed, "EnergyText"));
+        Assert.Equal(0, Game.Number(printed, "MoneyText"));
+
+        game.Send(GoToTable);
+        Assert.Contains("camera Camera at (0, 100, -10)", game.Send("mouse 5 98", "wait 0.1", "click", "wait 0.1", "call Camera TableDisappearReference", "wait 4.5", "show"));
+    }
+
+    [Fact]
+    public void ARightClickWithNoEnergyDoesNothing()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        string printed = game.Send(GoToTable.Append("show").ToArray());
+        Assert.Contains("camera Camera at (0, 0, -10)", printed);
+        Assert.DoesNotContain("OfficeMusic", printed);
+    }
+}
