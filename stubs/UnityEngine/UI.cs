@@ -63,7 +63,7 @@ namespace UnityEngine.UI
 
     public class Selectable : MonoBehaviour
     {
-        public bool interactable = true;
+        public bool interactable { get; set; } = true;
 
         /// <summary>The engine's selection state: 0 normal, 3 selected, 4 disabled.</summary>
         int currentSelectionState =>
