@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Stove stats asset: energy per tick, tick interval, price and lifetime.
+/// Machine stats asset (wheel, stove, reactor): energy per tick, tick interval, price and lifetime.
 /// </summary>
 [CreateAssetMenu(fileName = "Stove", menuName = "Machines", order = 2)]
 public class WheelEnergy : ScriptableObject
