@@ -12,7 +12,7 @@ namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
-    public sealed class EventState
+    internal sealed class EventState
     {
         public string path;
         public bool playing, paused;
@@ -33,7 +33,7 @@ namespace FMOD.Studio
         public bool isValid() => state != null;
     }
 
-    public sealed class BusState
+    internal sealed class BusState
     {
         public float volume = 1;
         public bool paused;
