@@ -45,6 +45,11 @@ public class TimerTests
         Assert.Contains("event:/Music/Timer playing volume 1", printed);
         Assert.DoesNotContain("event:/Music/Main playing", printed);
         Assert.StartsWith("active True", Game.Shown(printed, "BeatTracker"));
+
+        // After a win, the next game of the same run listens at the point again.
+        game.Send("set MoneyInput 1000000", "wait 5.2");
+        printed = game.Send(Game.Play.Append("set TimerInput 5").Append("wait 3").ToArray());
+        Assert.Single(printed.Split('\n'), l => l == "IS WORKING");
     }
 
     [Fact]
@@ -64,6 +69,8 @@ public class TimerTests
     {
         using Game game = new Game();
         game.Send(Game.Play);
+        string[] feedTheWheel = { "set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click", "wait 3.5" };
+        game.Send(feedTheWheel);
         string printed = game.Send("set MoneyInput 1000000", "wait 0.1", "show");
         Assert.NotNull(Game.Shown(printed, "HappyText"));
         printed = game.Send("wait 5", "show");
@@ -71,5 +78,9 @@ public class TimerTests
         // Counters start again from zero in the next game.
         printed = game.Send("call Menu PlayGame Play", "wait 1", "show");
         Assert.Equal(0, Game.Number(printed, "MoneyText"));
+        Assert.Equal(0, Game.Number(printed, "EnergyText"));
+        // The energy lights of the first game are gone: two digits light two.
+        printed = game.Send(Game.Play.Skip(2).Concat(feedTheWheel).Append("show EnergyLights").ToArray());
+        Assert.Contains("EnergyLight1, EnergyLight2, EnergyLight3 (inactive)", printed);
     }
 }
