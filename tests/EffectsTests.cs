@@ -30,7 +30,7 @@ public class EffectsTests
     public void EmittersInTheCameraTakeTheVolumeOfTheZoom()
     {
         using Game game = new Game();
-        game.Send("call Menu PlayGame Play", "wait 3", "set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click");
+        game.Send(Game.FeedTheWheel.Prepend("wait 3").Prepend("call Menu PlayGame Play").ToArray());
         // InverseLerp(25, 5, 18) at the farthest zoom at home.
         Assert.Contains("event:/SFX/WheelIdle playing volume 0.35", game.Send("scroll -100", "wait 1", "show"));
         Assert.Contains("event:/SFX/WheelIdle playing volume 1\n", game.Send("call UI ReturnToBase", "wait 4.5", "show"));

@@ -66,6 +66,12 @@ public sealed class Game : IDisposable
     public static string[] Dig((int x, int y) cell) =>
         new[] { $"mouse {cell.x + 0.5} {cell.y + 0.5}", "wait 0.1", "rclick", "wait 2" };
 
+    /// <summary>From bare ground onto a machine (its hint and pop-up show), then a click that feeds it.</summary>
+    public static string[] Feed(float x, float y) => new[] { "mouse -12 6", "wait 0.1", $"mouse {x} {y}", "wait 0.1", "click", "wait 0.1" };
+
+    /// <summary>One insect fed to the first wheel.</summary>
+    public static readonly string[] FeedTheWheel = Feed(-6, -3).Prepend("set InsectsInput 1").ToArray();
+
     /// <summary>Travels to the insect zone and takes the shovel.</summary>
     public static readonly string[] TakeShovel = { "call UI ReturnToBase", "wait 4.5", "mouse 100 -3", "click", "wait 0.2" };
 

@@ -7,9 +7,6 @@ public class MachineTests
     static string[] Place(string machine, float x, float y) =>
         new[] { "call Shop Buy " + machine, $"mouse {x} {y}", "wait 0.1", "rclick", "wait 0.1" };
 
-    /// <summary>From bare ground onto a machine (its hint and pop-up show), then a click.</summary>
-    static string[] Feed(float x, float y) => new[] { "mouse -12 6", "wait 0.1", $"mouse {x} {y}", "wait 0.1", "click", "wait 0.1" };
-
     [Fact]
     public void FedMachinesMakeTheEnergyThatTheirAssetsSay()
     {
@@ -19,7 +16,7 @@ public class MachineTests
         string printed = game.Send("mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "show", "show Wheel");
         Assert.Equal("Click to feed an insect", Game.Shown(printed, "HintText"));
         Assert.Contains("PopUp,", printed);
-        printed = game.Send(Feed(-6, -3).Concat(Feed(0, -6)).Concat(new[] { "wait 3", "show", "show Wheel", "show Stove(Clone)", "show ElectricPanel", "show EnergyLights" }).ToArray());
+        printed = game.Send(Game.Feed(-6, -3).Concat(Game.Feed(0, -6)).Concat(new[] { "wait 3", "show", "show Wheel", "show Stove(Clone)", "show ElectricPanel", "show EnergyLights" }).ToArray());
         Assert.Equal(0, Game.Number(printed, "InsectsText"));
         Assert.Contains("event:/SFX/WheelIdle playing", printed);
         Assert.Contains("event:/SFX/StoveIdle playing", printed);
@@ -43,11 +40,11 @@ public class MachineTests
         using Game game = new Game();
         game.Send(Game.Play);
         game.Send(new[] { "set MoneyInput 500" }.Concat(Place("Stove", 0, -6)).ToArray());
-        string printed = game.Send(Feed(-6, -3).Concat(Feed(0, -6)).Concat(new[] { "wait 2", "show", "show Wheel" }).ToArray());
+        string printed = game.Send(Game.Feed(-6, -3).Concat(Game.Feed(0, -6)).Concat(new[] { "wait 2", "show", "show Wheel" }).ToArray());
         Assert.Equal(0, Game.Number(printed, "EnergyText"));
         Assert.Contains("IsInsectInWheel False", printed);
         // A wheel that has just died takes no insect during its one-second cool-down.
-        printed = game.Send(new[] { "set InsectsInput 2" }.Concat(Feed(-6, -3)).Concat(new[] { "wait 9.95", "click", "wait 0.5", "show" }).ToArray());
+        printed = game.Send(new[] { "set InsectsInput 2" }.Concat(Game.Feed(-6, -3)).Concat(new[] { "wait 9.95", "click", "wait 0.5", "show" }).ToArray());
         Assert.Equal(1, Game.Number(printed, "InsectsText"));
         Assert.Equal(0, Game.Number(game.Send("wait 1", "click", "wait 0.1", "show"), "InsectsText"));
     }
@@ -75,9 +72,9 @@ public class MachineTests
         game.Send(Game.Play);
         game.Send("set MoneyInput 12500", "set InsectsInput 5");
         game.Send(Enumerable.Range(0, 5).SelectMany(i => Place("Yaktor", -12 + 4 * i, -7)).ToArray());
-        string printed = game.Send(Enumerable.Range(0, 4).SelectMany(i => Feed(-12 + 4 * i, -7)).Append("show").ToArray());
+        string printed = game.Send(Enumerable.Range(0, 4).SelectMany(i => Game.Feed(-12 + 4 * i, -7)).Append("show").ToArray());
         Assert.DoesNotContain("ArrayYaktor", printed);
-        Assert.Contains("event:/SFX/ArrayYaktor playing", game.Send(Feed(4, -7).Append("show").ToArray()));
+        Assert.Contains("event:/SFX/ArrayYaktor playing", game.Send(Game.Feed(4, -7).Append("show").ToArray()));
         Assert.DoesNotContain("ArrayYaktor", game.Send("wait 31", "show"));
     }
 }

@@ -3,7 +3,7 @@ using Xunit;
 
 public class SellingTests
 {
-    static readonly string[] MakeEnergy = { "set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click", "wait 11" };
+    static readonly string[] MakeEnergy = Game.FeedTheWheel.Append("wait 11").ToArray();
     static readonly string[] GoToTable = { "mouse 8 2", "wait 0.1", "rclick", "wait 4.5" };
 
     [Fact]

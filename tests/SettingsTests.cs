@@ -29,7 +29,7 @@ public class SettingsTests
     {
         using Game game = new Game();
         game.Send("call Menu PlayGame Play", "wait 3", "key Escape", "wait 0.1", "set MusicSlider 0.3", "set SoundSlider 0.3", "wait 0.1", "key Escape", "wait 0.1");
-        game.Send("set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click", "wait 3");
+        game.Send(Game.FeedTheWheel.Append("wait 3").ToArray());
         // At the office table the music fades and the sound volume is held.
         game.Send("mouse 8 2", "wait 0.1", "rclick", "wait 4.5", "key Escape", "wait 0.1");
         string printed = game.Send("set MusicSlider 0.9", "set SoundSlider 0.9", "wait 0.1", "show");

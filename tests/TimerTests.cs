@@ -69,7 +69,7 @@ public class TimerTests
     {
         using Game game = new Game();
         game.Send(Game.Play);
-        string[] feedTheWheel = { "set InsectsInput 1", "mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "click", "wait 3.5" };
+        string[] feedTheWheel = Game.FeedTheWheel.Append("wait 3.5").ToArray();
         game.Send(feedTheWheel);
         string printed = game.Send("set MoneyInput 1000000", "wait 0.1", "show");
         Assert.NotNull(Game.Shown(printed, "HappyText"));
