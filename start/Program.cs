@@ -75,7 +75,7 @@ public static class Program
             if (m == null) continue;
             object[] args = arg == null ? null : new[] { Argument(arg, m.GetParameters()[0].ParameterType) };
             try { m.Invoke(c, args); }
-            catch (TargetInvocationException e) { Console.WriteLine($"Exception: {e.InnerException.GetType().Name}: {e.InnerException.Message} ({c.GetType().Name}.{method})"); }
+            catch (TargetInvocationException e) { Engine.LogException(e.InnerException, c, method); }
             return;
         }
         throw new ArgumentException(target.name + " has no method " + method);

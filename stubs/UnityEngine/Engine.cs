@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<Repeat> repeats = new List<Repeat>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
-        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         static bool loading;
         static int? pendingScene;
         internal static double time;
@@ -69,7 +69,8 @@ namespace UnityEngine
             catch (Exception e) { LogException(e, target, message); }
         }
 
-        internal static void LogException(Exception e, Object target, string where)
+        /// <summary>How the engine logs an exception thrown from a script: the frame goes on.</summary>
+        public static void LogException(Exception e, Object target, string where)
         {
             string at = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
             Console.WriteLine($"Exception: {e.GetType().Name}: {e.Message} ({target?.GetType().Name}.{where}) {at}");
@@ -77,14 +78,14 @@ namespace UnityEngine
 
         internal static MethodInfo Message(Type type, string name, int argCount)
         {
-            if (messages.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (messages.TryGetValue((type, name, argCount), out MethodInfo found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == argCount);
                 if (found != null) break;
             }
-            return messages[(type, name)] = found;
+            return messages[(type, name, argCount)] = found;
         }
 
         static void Wake(MonoBehaviour mb)
