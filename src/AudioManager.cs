@@ -29,7 +29,7 @@ public class AudioManager : MonoBehaviour
     public List<StudioEventEmitter> StudioEvents;
     public static AudioManager Instance { get; private set; }
     /// <summary>
-    /// Global tally that changes only through AddYaktor and RemoveYaktor.
+    /// Global tally that changes through AddYaktor and RemoveYaktor, and starts at 0 in each scene.
     /// </summary>
     public static int YaktorCount { get; private set;}
 
@@ -49,6 +49,7 @@ public class AudioManager : MonoBehaviour
         // Set in Start, so another script's Start that reads Instance depends on running after
         // this one.
         Instance = this;
+        YaktorCount = 0;
         if (IsMainMenu)
         {
             MenuMusic = RuntimeManager.CreateInstance(MenuMusicReference);

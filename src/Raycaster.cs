@@ -620,6 +620,19 @@ public class Raycaster : MonoBehaviour
         StartCoroutine(AudioManager.Instance.PauseMusic());
     }
 
+    private void OnDestroy()
+    {
+        // A win by a sale ends the scene at the office, before TableDisappear runs MusicOfficeStop,
+        // so what MusicOfficeStart did is undone here.
+        if (!AudioSettings.IsSoundVolumeCanChange)
+        {
+            AudioSettings.IsSoundVolumeCanChange = true;
+            AudioSettings.IsMusicVolumeCanChange = true;
+            AudioSettings.SoundVolume = CurrSoundVol;
+            OfficeMus.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        }
+    }
+
     void MusicOfficeStop()
     {
         AudioSettings.IsSoundVolumeCanChange = true;

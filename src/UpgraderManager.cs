@@ -32,9 +32,10 @@ public class UpgraderManager : MonoBehaviour
     private void OnDestroy()
     {
         // Static fields outlive the scene, so they are reset here and the next load starts at the
-        // first upgrade.
+        // first upgrade and course.
         IsOpen = false;
         UpgradeCount = 0;
+        EnergyConverter.course = 1;
     }
 
     private void GetCurrentUpgrade(int count)

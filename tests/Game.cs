@@ -72,6 +72,10 @@ public sealed class Game : IDisposable
     /// <summary>One insect fed to the first wheel.</summary>
     public static readonly string[] FeedTheWheel = Feed(-6, -3).Prepend("set InsectsInput 1").ToArray();
 
+    /// <summary>Buys a machine in the shop and puts it at x, y.</summary>
+    public static string[] Place(string machine, float x, float y) =>
+        new[] { "call Shop Buy " + machine, $"mouse {x} {y}", "wait 0.1", "rclick", "wait 0.1" };
+
     /// <summary>Travels to the insect zone and takes the shovel.</summary>
     public static readonly string[] TakeShovel = { "call UI ReturnToBase", "wait 4.5", "mouse 100 -3", "click", "wait 0.2" };
 

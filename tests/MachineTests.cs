@@ -3,16 +3,12 @@ using Xunit;
 
 public class MachineTests
 {
-    /// <summary>Buys a machine in the shop and puts it at x, y.</summary>
-    static string[] Place(string machine, float x, float y) =>
-        new[] { "call Shop Buy " + machine, $"mouse {x} {y}", "wait 0.1", "rclick", "wait 0.1" };
-
     [Fact]
     public void FedMachinesMakeTheEnergyThatTheirAssetsSay()
     {
         using Game game = new Game();
         game.Send(Game.Play);
-        game.Send(new[] { "set MoneyInput 500", "set InsectsInput 2" }.Concat(Place("Stove", 0, -6)).ToArray());
+        game.Send(new[] { "set MoneyInput 500", "set InsectsInput 2" }.Concat(Game.Place("Stove", 0, -6)).ToArray());
         string printed = game.Send("mouse -12 6", "wait 0.1", "mouse -6 -3", "wait 0.1", "show", "show Wheel");
         Assert.Equal("Click to feed an insect", Game.Shown(printed, "HintText"));
         Assert.Contains("PopUp,", printed);
@@ -39,7 +35,7 @@ public class MachineTests
     {
         using Game game = new Game();
         game.Send(Game.Play);
-        game.Send(new[] { "set MoneyInput 500" }.Concat(Place("Stove", 0, -6)).ToArray());
+        game.Send(new[] { "set MoneyInput 500" }.Concat(Game.Place("Stove", 0, -6)).ToArray());
         string printed = game.Send(Game.Feed(-6, -3).Concat(Game.Feed(0, -6)).Concat(new[] { "wait 2", "show", "show Wheel" }).ToArray());
         Assert.Equal(0, Game.Number(printed, "EnergyText"));
         Assert.Contains("IsInsectInWheel False", printed);
@@ -60,7 +56,7 @@ public class MachineTests
         Assert.Contains("SpecialLight (inactive)", game.Send("wait 0.1", "show Wheel"));
         Assert.Contains("IsRunning=False", game.Send("call Wheel GoToIdle", "show Wheel"));
 
-        printed = game.Send(new[] { "set MoneyInput 2500" }.Concat(Place("Yaktor", 0, -6)).Concat(new[] { "show Light1", "call Yaktor(Clone) GetFrameToChangeLights 2", "show Light1" }).ToArray());
+        printed = game.Send(new[] { "set MoneyInput 2500" }.Concat(Game.Place("Yaktor", 0, -6)).Concat(new[] { "show Light1", "call Yaktor(Clone) GetFrameToChangeLights 2", "show Light1" }).ToArray());
         Assert.StartsWith("active False", Game.Shown(printed.Substring(0, printed.LastIndexOf("Light1:")), "Light1"));
         Assert.StartsWith("active True", Game.Shown(printed, "Light1"));
     }
@@ -71,7 +67,7 @@ public class MachineTests
         using Game game = new Game();
         game.Send(Game.Play);
         game.Send("set MoneyInput 12500", "set InsectsInput 5");
-        game.Send(Enumerable.Range(0, 5).SelectMany(i => Place("Yaktor", -12 + 4 * i, -7)).ToArray());
+        game.Send(Enumerable.Range(0, 5).SelectMany(i => Game.Place("Yaktor", -12 + 4 * i, -7)).ToArray());
         string printed = game.Send(Enumerable.Range(0, 4).SelectMany(i => Game.Feed(-12 + 4 * i, -7)).Append("show").ToArray());
         Assert.DoesNotContain("ArrayYaktor", printed);
         Assert.Contains("event:/SFX/ArrayYaktor playing", game.Send(Game.Feed(4, -7).Append("show").ToArray()));

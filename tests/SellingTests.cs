@@ -58,4 +58,28 @@ public class SellingTests
         Assert.Contains("camera Camera at (0, 0, -10)", printed);
         Assert.DoesNotContain("OfficeMusic", printed);
     }
+
+    [Fact]
+    public void AWinByASaleLeavesTheNextGameClean()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        // Four reactors run and an upgrade is bought when a sale reaches the million.
+        float[] reactors = { -12, -8, -4, 0 };
+        game.Send(new[] { "set MoneyInput 12000", "set InsectsInput 6" }.Concat(reactors.SelectMany(x => Game.Place("Yaktor", x, -7)))
+            .Concat(Game.Place("Upgrader", 3, 3)).Concat(new[] { "click", "wait 0.1", "call Shop Upgrade" })
+            .Concat(reactors.SelectMany(x => Game.Feed(x, -7))).Concat(new[] { "wait 2", "set MoneyInput 999999" }).Concat(GoToTable).ToArray());
+        string printed = game.Send("mouse 5 98", "wait 0.1", "click", "wait 0.1", "mouse 0 100", "wait 0.1", "click", "wait 3", "show");
+        Assert.NotNull(Game.Shown(printed, "HappyText"));
+
+        printed = game.Send(new[] { "wait 5" }.Concat(Game.Play).Concat(new[] { "set InsectsInput 1", "set MoneyInput 2500" })
+            .Concat(Game.Place("Yaktor", 0, -7)).Concat(Game.Feed(0, -7))
+            .Concat(new[] { "key Escape", "wait 0.1", "set MusicSlider 0.2", "set SoundSlider 0.5", "wait 0.1", "show" }).ToArray());
+        Assert.Equal("X 1", Game.Shown(printed, "CourseText"));
+        // The next game's first reactor is not its fifth.
+        Assert.DoesNotContain("ArrayYaktor", printed);
+        Assert.Contains("bus:/Music volume 0.2", printed);
+        Assert.Contains("bus:/SFX volume 0.5", printed);
+        Assert.DoesNotContain("OfficeMusic", printed);
+    }
 }
