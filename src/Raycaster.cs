@@ -386,7 +386,7 @@ public class Raycaster : MonoBehaviour
     }
     private void SubscribeEvents()
     {
-        Timer.GetEventToSubscribe(3).AddListener(delegate { Example(); });
+        Timer.GetEventToSubscribe(3)?.AddListener(delegate { Example(); });
     }
 
     IEnumerator ShovelReload(float time)

@@ -196,7 +196,7 @@ public class Timer : MonoBehaviour
 
         if (TimerEventsForInspector == null)
         {
-            TimerEventsForInspector = new List<UnityEventWithTimePoint>();
+            TimerEventsForInspector = FileHandler.ReadFromJSON<UnityEventWithTimePoint>(filename + ".json");
         }
         bool IsCreateAble = true;
         for (int i = 0; i < TimerEventsForInspector.Count; i++)
@@ -230,6 +230,10 @@ public class Timer : MonoBehaviour
     public void RemoveEventByTimePoint(float TimePoint)
     {
         bool wasFound = false;
+        if (TimerEventsForInspector == null)
+        {
+            TimerEventsForInspector = FileHandler.ReadFromJSON<UnityEventWithTimePoint>(filename + ".json");
+        }
         // The list shrinks while iterating, so the element after a removed one is skipped.
         for (int i = 0; i < TimerEventsForInspector.Count; i++)
         {
@@ -254,7 +258,7 @@ public class Timer : MonoBehaviour
     public void GetAllEvents()
     {
         List<UnityEventWithTimePoint> TimerEventsForInspector1 = FileHandler.ReadFromJSON<UnityEventWithTimePoint>(filename + ".json");
-        if (TimerEventsForInspector1 != null)
+        if (TimerEventsForInspector1.Count > 0)
             for (int i = 0; i < TimerEventsForInspector1.Count; i++)
             {
                 UnityEventWithTimePoint currupUnityEventWithTimePoint = TimerEventsForInspector1[i];
@@ -293,7 +297,8 @@ public class Timer : MonoBehaviour
         BlackImageBad.DOFade(0, 1.5f);
     }
     /// <summary>
-    /// A zero time point resets the running selection, so it is treated like an unset value.
+    /// The point nearest below CurrentTime, the next one due. A zero distance resets the running
+    /// selection, so it is treated like an unset value.
     /// </summary>
     private float GetTheNearestEvent(float CurrentTime)
     {
@@ -308,14 +313,14 @@ public class Timer : MonoBehaviour
         {
             if (MinusValue == 0)
             {
-                MinusValue = EventTimePoints[i];
-                CurrentBiggestTime = MinusValue;
+                MinusValue = CurrentTime - EventTimePoints[i];
+                CurrentBiggestTime = EventTimePoints[i];
             }
             else
             if (CurrentTime - EventTimePoints[i] < MinusValue)
             {
                 CurrentBiggestTime = EventTimePoints[i];
-                MinusValue = EventTimePoints[i];
+                MinusValue = CurrentTime - EventTimePoints[i];
             }
         }
         return CurrentBiggestTime;

@@ -3,6 +3,14 @@ using Xunit;
 
 public class TimerTests
 {
+    /// <summary>A first run that saves a point at 3; returns its data folder.</summary>
+    static string FolderWithAPointAt3()
+    {
+        using Game first = new Game();
+        first.Send("call Menu PlayGame Play", "wait 0.1", "call Timer AddEvent 3", "call UI Quit");
+        return first.DataFolder;
+    }
+
     [Fact]
     public void EditorButtonsKeepTheEventsFile()
     {
@@ -14,6 +22,7 @@ public class TimerTests
         // Read back after each button: both points, then only 3, then none.
         string[] events = printed.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")).ToArray();
         Assert.Equal(new[] { "Event at 3", "Event at 5", "Event at 3" }, events);
+        Assert.Contains("No events left!", printed);
     }
 
     [Fact]
@@ -30,12 +39,7 @@ public class TimerTests
     [Fact]
     public void ALaterGameFiresTheSavedPointOnceAndTheMusicChangesNearTheEnd()
     {
-        string folder;
-        using (Game first = new Game())
-        {
-            first.Send("call Menu PlayGame Play", "wait 0.1", "call Timer AddEvent 3", "call UI Quit");
-            folder = first.DataFolder;
-        }
+        string folder = FolderWithAPointAt3();
         using Game game = new Game(folder);
         string printed = game.Send(Game.Play);
         Assert.DoesNotContain("IS WORKING", printed);
@@ -50,6 +54,33 @@ public class TimerTests
         game.Send("set MoneyInput 1000000", "wait 5.2");
         printed = game.Send(Game.Play.Append("set TimerInput 5").Append("wait 3").ToArray());
         Assert.Single(printed.Split('\n'), l => l == "IS WORKING");
+    }
+
+    [Fact]
+    public void ALaterRunKeepsTheSavedPointsAndFiresEachWhenItIsDue()
+    {
+        string folder = FolderWithAPointAt3();
+        using (Game second = new Game(folder))
+        {
+            string saved = second.Send("call Menu PlayGame Play", "wait 0.1", "call Timer AddEvent 5", "call Timer GetAllEvents");
+            Assert.Equal(new[] { "Event at 3", "Event at 5" }, saved.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")));
+        }
+
+        using (Game third = new Game(folder))
+        {
+            third.Send(Game.Play);
+            Assert.Contains("This event is not found!", third.Send("call Timer RemoveEventByTimePoint 7"));
+            // Points 3 and 5: the point at 5 fires at 5 (the timer's own log), the one at 3 at 3.
+            string printed = third.Send("call Timer RemoveEventByTimePoint 3", "set TimerInput 6", "wait 1.5");
+            Assert.Contains("is workinf2", printed);
+            Assert.DoesNotContain("IS WORKING", printed);
+            Assert.Contains("IS WORKING", third.Send("wait 2"));
+        }
+
+        // A file without a point at 3 still starts the timer music.
+        using Game fourth = new Game(folder);
+        fourth.Send(Game.Play);
+        Assert.Contains("event:/Music/Timer playing volume 1", fourth.Send("set TimerInput 62", "wait 4", "show"));
     }
 
     [Fact]
