@@ -53,15 +53,15 @@ public class UIMenu : MonoBehaviour
 
     public void ChangeVsync()
     {
-        // A checked toggle turns vertical sync off (0). Unchecked restores one sync per frame, the
-        // value Awake sets.
+        // A checked toggle keeps one sync per frame, the value Awake sets, as the game's toggle does.
+        // Unchecked turns vertical sync off (0).
         if (toggle.isOn)
         {
-            QualitySettings.vSyncCount = 0;
+            QualitySettings.vSyncCount = 1;
         }
         else
         {
-            QualitySettings.vSyncCount = 1;
+            QualitySettings.vSyncCount = 0;
         }
     }
 

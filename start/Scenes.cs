@@ -421,9 +421,13 @@ static class Scenes
     static GameObject DiggerObject(string name)
     {
         GameObject digger = Machine(name, "Digger", 1.5f, 0, 0);
-        Add<Animator>(digger);
+        Animator animator = Add<Animator>(digger);
         Add<StudioEventEmitter>(digger);
-        Add<Digger>(digger, new { LifeTime = 20f, TimeBetweenGivingInsects = 4f });
+        Digger script = Add<Digger>(digger, new { LifeTime = 20f, TimeBetweenGivingInsects = 4f });
+        // Its working clip plays from the start of its life, with no bool: a hit with a flash of its light.
+        animator.AddClipEvent(null, 1, true, 0.3f, script, "PlaySound");
+        animator.AddClipEvent(null, 1, true, 0.3f, script, "ChangeLightOuter", 3f);
+        animator.AddClipEvent(null, 1, true, 0.7f, script, "ChangeLightOuter", 1.5f);
         Insect("DiggerInsect", digger.transform);
         Add<ParticleSystem>(Obj("Smoke", digger.transform, active: false));
         Add<Light2D>(Obj("DiggerLight", digger.transform));

@@ -10,14 +10,16 @@ public class MenuTests
         Assert.StartsWith("active True", Game.Shown(game.Send("call Menu GoToSettings Settings", "show SettingsWindow"), "SettingsWindow"));
         Assert.StartsWith("active False", Game.Shown(game.Send("call Menu DoneInSettings", "show SettingsWindow"), "SettingsWindow"));
         Assert.StartsWith("active False", Game.Shown(game.Send("call Menu GoToSettings Settings", "key Escape", "wait 0.1", "show SettingsWindow"), "SettingsWindow"));
-        // A checked toggle turns vertical sync off in the menu.
-        Assert.Contains("vsync 1", game.Send("set VSync false", "show"));
-        Assert.Contains("vsync 0", game.Send("set VSync true", "show"));
+        // A checked toggle keeps one sync per frame, as in the game, where an unchecked choice holds.
+        Assert.Contains("vsync 0", game.Send("set VSync false", "show"));
+        Assert.Contains("vsync 1", game.Send("set VSync true", "show"));
+        game.Send("set VSync false");
 
         string playing = game.Send("call Menu PlayGame Play", "wait 120", "show");
         Assert.Contains("event:/Music/Main playing", playing);
         Assert.DoesNotContain("event:/Music/Menu playing", playing);
         Assert.InRange(Game.TimerSeconds(playing), 479, 481);
+        Assert.Contains("vsync 0", game.Send("key Escape", "wait 0.1", "show"));
         Assert.Contains("Application quit", game.Send("call UI Quit"));
     }
 

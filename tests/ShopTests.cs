@@ -66,10 +66,17 @@ public class ShopTests
         using Game game = new Game();
         game.Send(Game.Play);
         game.Send("call UI ReturnToBase", "wait 4.5", "set MoneyInput 750", "call Shop Buy Digger", "wait 4.5", "mouse 3 3", "wait 0.1", "rclick");
-        string printed = game.Send("wait 21", "show", "show Digger(Clone)");
+        string printed = game.Send("wait 21", "show", "show Digger(Clone)", "show DiggerLight");
         Assert.Equal(4, Game.Number(printed, "InsectsText"));
         Assert.Contains("children: DiggerInsect (inactive), Smoke, DiggerLight", printed);
         Assert.Contains("event:/SFX/Smoke playing", printed);
+        // Its working clip hits and sets its light's radius until the animator stops, 1.5 s into the smoke.
+        Assert.Contains("one-shot event:/SFX/DiggerHit", printed);
+        Assert.Matches("pointLightOuterRadius (3|1.5),", Game.Shown(printed, "  Light2D"));
+        string light = Game.Shown(game.Send("wait 1", "show", "show DiggerLight"), "  Light2D");
+        printed = game.Send("wait 2", "show", "show DiggerLight");
+        Assert.DoesNotContain("DiggerHit", printed);
+        Assert.Equal(light, Game.Shown(printed, "  Light2D"));
         Assert.StartsWith("active True", Game.Shown(game.Send("call UI ReturnToBase", "wait 4.5", "show Digger(Clone)"), "Digger(Clone)"));
         Assert.Contains("Error: no object Digger(Clone)", game.Send("call UI ReturnToBase", "wait 4.5", "show Digger(Clone)"));
     }

@@ -72,7 +72,8 @@ namespace UnityEngine
         public object argument;
     }
 
-    /// <summary>A clip that plays while a bool parameter is true: it loops, or plays once and clears the bool.</summary>
+    /// <summary>A clip that plays while a bool parameter is true (with no bool, while the animator is enabled): it loops,
+    /// or plays once and clears the bool.</summary>
     [Serializable]
     public class AnimationClip
     {
@@ -105,13 +106,13 @@ namespace UnityEngine
             if (!enabled || !gameObject.activeInHierarchy) return;
             foreach (AnimationClip clip in clips)
             {
-                if (!GetBool(clip.whileBool)) { clip.at = -1; continue; }
+                if (clip.whileBool != null && !GetBool(clip.whileBool)) { clip.at = -1; continue; }
                 float from = clip.at, to = Math.Max(0, from) + deltaTime * speed;
                 if (from < 0) from = -1e-6f;
                 bool end = to >= clip.length;
                 Fire(clip, from, Math.Min(to, clip.length));
                 if (end && clip.loop) { to -= clip.length; Fire(clip, -1e-6f, to); }
-                else if (end) { parameters[clip.whileBool] = false; to = -1; }
+                else if (end && clip.whileBool != null) { parameters[clip.whileBool] = false; to = -1; }
                 clip.at = to;
             }
         }
