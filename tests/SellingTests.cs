@@ -5,6 +5,8 @@ public class SellingTests
 {
     static readonly string[] MakeEnergy = Game.FeedTheWheel.Append("wait 11").ToArray();
     static readonly string[] GoToTable = { "mouse 8 2", "wait 0.1", "rclick", "wait 4.5" };
+    /// <summary>Takes the stamp and holds it over the paper.</summary>
+    static readonly string[] StampOverThePaper = { "mouse 5 98", "wait 0.1", "click", "wait 0.1", "mouse 0 100", "wait 0.1" };
 
     [Fact]
     public void StampingThePaperSellsTheEnergyForTwiceItsValue()
@@ -19,7 +21,7 @@ public class SellingTests
         Assert.Contains("event:/SFX/OfficeMusic playing", printed);
         Assert.StartsWith("active True", Game.Shown(printed, "Contract"));
 
-        printed = game.Send("mouse 5 98", "wait 0.1", "click", "wait 0.1", "mouse 0 100", "wait 0.1", "show Stamp", "click", "wait 3", "show");
+        printed = game.Send(StampOverThePaper.Concat(new[] { "show Stamp", "click", "wait 3", "show" }).ToArray());
         Assert.StartsWith("active True, position (0, 100, 0)", Game.Shown(printed, "Stamp"));
         Assert.Equal(2 * energy, Game.Number(printed, "MoneyText"));
         Assert.Equal(0, Game.Number(printed, "EnergyText"));
@@ -69,7 +71,7 @@ public class SellingTests
         game.Send(new[] { "set MoneyInput 12000", "set InsectsInput 6" }.Concat(reactors.SelectMany(x => Game.Place("Yaktor", x, -7)))
             .Concat(Game.Place("Upgrader", 3, 3)).Concat(new[] { "click", "wait 0.1", "call Shop Upgrade" })
             .Concat(reactors.SelectMany(x => Game.Feed(x, -7))).Concat(new[] { "wait 2", "set MoneyInput 999999" }).Concat(GoToTable).ToArray());
-        string printed = game.Send("mouse 5 98", "wait 0.1", "click", "wait 0.1", "mouse 0 100", "wait 0.1", "click", "wait 3", "show");
+        string printed = game.Send(StampOverThePaper.Concat(new[] { "click", "wait 3", "show" }).ToArray());
         Assert.NotNull(Game.Shown(printed, "HappyText"));
 
         printed = game.Send(new[] { "wait 5" }.Concat(Game.Play).Concat(new[] { "set InsectsInput 1", "set MoneyInput 2500" })

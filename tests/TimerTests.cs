@@ -11,6 +11,9 @@ public class TimerTests
         return first.DataFolder;
     }
 
+    /// <summary>The points that GetAllEvents printed, in order.</summary>
+    static string[] Events(string printed) => printed.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")).ToArray();
+
     [Fact]
     public void EditorButtonsKeepTheEventsFile()
     {
@@ -20,8 +23,7 @@ public class TimerTests
             "call Timer RemoveEventByTimePoint 5", "call Timer GetAllEvents",
             "call Timer RemoveAllEvents", "call Timer GetAllEvents");
         // Read back after each button: both points, then only 3, then none.
-        string[] events = printed.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")).ToArray();
-        Assert.Equal(new[] { "Event at 3", "Event at 5", "Event at 3" }, events);
+        Assert.Equal(new[] { "Event at 3", "Event at 5", "Event at 3" }, Events(printed));
         Assert.Contains("No events left!", printed);
     }
 
@@ -33,7 +35,7 @@ public class TimerTests
             "call Timer AddEvent 700", "call Timer AddEvent -1", "call Timer AddEvent 3", "call Timer AddEvent 3", "call Timer GetAllEvents");
         Assert.Equal(2, printed.Split('\n').Count(l => l.Contains("can't be bigger than Total time")));
         Assert.Contains("You've already added this event", printed);
-        Assert.Single(printed.Split('\n'), l => l.StartsWith("Event at"));
+        Assert.Single(Events(printed));
     }
 
     [Fact]
@@ -63,7 +65,7 @@ public class TimerTests
         using (Game second = new Game(folder))
         {
             string saved = second.Send("call Menu PlayGame Play", "wait 0.1", "call Timer AddEvent 5", "call Timer GetAllEvents");
-            Assert.Equal(new[] { "Event at 3", "Event at 5" }, saved.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Event at")));
+            Assert.Equal(new[] { "Event at 3", "Event at 5" }, Events(saved));
         }
 
         using (Game third = new Game(folder))
