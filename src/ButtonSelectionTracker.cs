@@ -28,6 +28,12 @@ public class ButtonSelectionTracker : MonoBehaviour
         OnDeselectButton.AddListener(DeselectMethod);
     }
 
+    private void OnDisable()
+    {
+        OnSelectButton.RemoveListener(SelectMethod);
+        OnDeselectButton.RemoveListener(DeselectMethod);
+    }
+
     private void SelectMethod()
     {
         SpriteRend.sprite = SelectedSPR;
@@ -47,8 +53,8 @@ public class ButtonSelectionTracker : MonoBehaviour
         var _currentSelectionState = (int)_selectableStateInfo.GetValue(AnySelectable);
 
 
-        // Numbers are the integer values of the internal selection-state enum; other states leave
-        // the sprite unchanged.
+        // Numbers are the integer values of the internal selection-state enum: 3 selected, 0 normal
+        // and 4 disabled; other states leave the sprite unchanged.
         switch (_currentSelectionState)
         {
             case 3:
@@ -60,6 +66,7 @@ public class ButtonSelectionTracker : MonoBehaviour
 
                 }
                 break;
+            case 0:
             case 4:
                 if (IsSelected == true)
                 {

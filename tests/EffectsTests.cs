@@ -46,6 +46,9 @@ public class EffectsTests
 
         Assert.Contains("sprite ButtonSelected", game.Send("call EventSystem SetSelectedGameObject Play", "wait 0.1", "show Play"));
         Assert.Contains("sprite Button,", game.Send("call Play set_interactable false", "wait 0.1", "show Play"));
+        // Selected again, then another button is: back to the normal state.
+        Assert.Contains("sprite ButtonSelected", game.Send("call Play set_interactable true", "wait 0.1", "show Play"));
+        Assert.Contains("sprite Button,", game.Send("call EventSystem SetSelectedGameObject Settings", "wait 0.1", "show Play"));
     }
 
     [Fact]
