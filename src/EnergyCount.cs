@@ -110,7 +110,7 @@ public class EnergyCount : MonoBehaviour
             }
             if (list.Count > index)
             {
-                for (int i = list.Count; i > 0; i--)
+                for (int i = list.Count - 1; i >= index; i--)
                 {
                     Lights[i].gameObject.SetActive(false);
                     list.Remove(Lights[i]);

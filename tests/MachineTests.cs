@@ -35,14 +35,32 @@ public class MachineTests
     {
         using Game game = new Game();
         game.Send(Game.Play);
-        game.Send(new[] { "set MoneyInput 500" }.Concat(Game.Place("Stove", 0, -6)).ToArray());
-        string printed = game.Send(Game.Feed(-6, -3).Concat(Game.Feed(0, -6)).Concat(new[] { "wait 2", "show", "show Wheel" }).ToArray());
+        game.Send(new[] { "set MoneyInput 3000" }.Concat(Game.Place("Stove", 0, -6)).Concat(Game.Place("Yaktor", 4, -7)).ToArray());
+        string printed = game.Send(Game.Feed(-6, -3).Concat(Game.Feed(0, -6)).Concat(Game.Feed(4, -7)).Concat(new[] { "wait 2", "show", "show Wheel" }).ToArray());
         Assert.Equal(0, Game.Number(printed, "EnergyText"));
         Assert.Contains("IsInsectInWheel False", printed);
         // A wheel that has just died takes no insect during its one-second cool-down.
         printed = game.Send(new[] { "set InsectsInput 2" }.Concat(Game.Feed(-6, -3)).Concat(new[] { "wait 9.95", "click", "wait 0.5", "show" }).ToArray());
         Assert.Equal(1, Game.Number(printed, "InsectsText"));
         Assert.Equal(0, Game.Number(game.Send("wait 1", "click", "wait 0.1", "show"), "InsectsText"));
+    }
+
+    [Fact]
+    public void SixDigitsOfEnergyLightEveryIndicatorAndAWinPutsThemOut()
+    {
+        using Game game = new Game();
+        game.Send(Game.Play);
+        // Nine reactors at the fifth course, each fed twice: 30 ticks of 200 a time.
+        float[] reactors = { -14, -10.5f, -7, -3.5f, 0, 3.5f, 7, 10.5f, 14 };
+        game.Send(new[] { "set MoneyInput 67000", "set InsectsInput 48" }.Concat(Game.Place("Upgrader", 3, 3))
+            .Concat(Enumerable.Repeat(new[] { "click", "wait 0.1", "call Shop Upgrade" }, 5).SelectMany(c => c))
+            .Concat(reactors.SelectMany(x => Game.Place("Yaktor", x, -7))).ToArray());
+        string[] feedAll = reactors.SelectMany(x => Game.Feed(x, -7)).Append("wait 33").ToArray();
+        string printed = game.Send(feedAll.Concat(feedAll).Append("show").Append("show EnergyLights").ToArray());
+        Assert.InRange(Game.Number(printed, "EnergyText"), 100000, 999998);
+        Assert.Equal("EnergyLight1, EnergyLight2, EnergyLight3, EnergyLight4, EnergyLight5, EnergyLight6", Game.Shown(printed, "  children"));
+        // The win clears the energy a frame before the happy end loads, and the lights go out.
+        Assert.NotNull(Game.Shown(game.Send("set MoneyInput 1000000", "wait 0.1", "show"), "HappyText"));
     }
 
     [Fact]
