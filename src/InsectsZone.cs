@@ -22,6 +22,7 @@ public class InsectsZone : MonoBehaviour
     {
         IsInHome = true;
         IsOnSelling = false;
+        IsInsectsSpawned = false;
         AppearScene(2);
         InsectsCount = SpawnerInsects.GetInsectsCount();
     }
@@ -40,9 +41,8 @@ public class InsectsZone : MonoBehaviour
             SpawnerInsects.SpawnPitInsects();
             IsInsectsSpawned = true;
         }
-        // Re-arms only on an exact match with threshold plus one, so a fractional threshold never
-        // re-arms it.
-        if(SpawnerInsects.CurrentInsectsCount == InsectsCount / divider + 1)
+        // Re-arms once the count is at threshold plus one or above, as it is after each spawn.
+        if(SpawnerInsects.CurrentInsectsCount >= InsectsCount / divider + 1)
         {
             IsInsectsSpawned = false;
         }

@@ -434,11 +434,11 @@ public class Raycaster : MonoBehaviour
         IsDigging = false;
         RaycastHit2D hit = Raycast();
         Vector3 pos = hit.point;
-        // Same dug-tile check as when the animation starts. Dig runs later, so the cell under the
-        // cursor may have changed since the click.
+        // Same dug-tile check as when the animation starts. Dig runs later, so the cursor may have
+        // moved to another cell, or off the field, since the click.
         if (!tile.Contains(map.GetTile(map.WorldToCell(pos))) || !tile.Contains(InsectMap.GetTile(InsectMap.WorldToCell(pos))))
         {
-            if (hit.transform.tag == "Pit" || hit.transform.tag == "PitWithInsects")
+            if (hit && (hit.transform.tag == "Pit" || hit.transform.tag == "PitWithInsects"))
             {
                 dirt.transform.position = pos;
                 dirt.Play();

@@ -64,7 +64,7 @@ public class SpawnerInsects : MonoBehaviour
             _Pool = new CustomPool(ReloadDirt, 3, BoxForPooling);
         }
         // ToSpawn grows on each rejected position, so the loop retries until InsectsCount pits are
-        // placed; a field too crowded for the spacing never ends it.
+        // placed, up to a hundred tries a pit; a field too crowded for the spacing gets as many as fit.
         float ToSpawn = InsectsCount;
         CurrentInsectsCount = ToSpawn;
         ResetTilePoses();
@@ -77,11 +77,11 @@ public class SpawnerInsects : MonoBehaviour
             bool IsAbleToSpawn = true;
             for (int j = 0; j < TilePoses.Count; j++)
             {
-                // Only the last stored pit decides, since each later check overwrites the result
-                // of earlier ones.
+                // Any stored pit too close, or a pit already in this cell, rejects the position.
                 if (Vector2.Distance(newPos, TilePoses[j]) < DistanceBetweenPits || pitTiles.Contains(PitMap.GetTile(PitMap.WorldToCell(newPos))))
                 {
                     IsAbleToSpawn = false;
+                    break;
                 }
                 if (Vector2.Distance(newPos, TilePoses[j]) > DistanceBetweenPits && !pitTiles.Contains(PitMap.GetTile(PitMap.WorldToCell(newPos))))
                 {
@@ -102,9 +102,11 @@ public class SpawnerInsects : MonoBehaviour
             else
             {
                 Debug.Log("aGAIN");
-                ToSpawn += 1;
+                if (ToSpawn < InsectsCount * 100) ToSpawn += 1;
             }
         }
+        // The pits placed, which a field too crowded may leave short of InsectsCount.
+        CurrentInsectsCount = TilePoses.Count;
     }
     /// <summary>
     /// Static so it can be started from elsewhere; uses the pool made by SpawnPitInsects, which

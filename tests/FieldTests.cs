@@ -21,6 +21,26 @@ public class FieldTests
         Assert.Equal(2, Game.Number(game.Send(Game.Dig(pits[0]).Append("show").ToArray()), "InsectsText"));
         // The grass grows back after its reload time.
         Assert.Contains(pits[1], Game.Cells(game.Send("wait 10", "show Grass"), "Grass"));
+        // The cursor leaves the field before the swing lands: nothing is dug.
+        printed = game.Send($"mouse {pits[2].x + 0.5} {pits[2].y + 0.5}", "wait 0.1", "rclick", "wait 0.05", "mouse 80 0", "wait 1", "show", "show Pits");
+        Assert.Equal(2, Game.Number(printed, "InsectsText"));
+        Assert.Contains(pits[2], Game.Cells(printed, "InsectPit"));
+    }
+
+    [Fact]
+    public void EachGamesPitsKeepTheirDistance()
+    {
+        using Game game = new Game();
+        // Pits 2 apart stand in side-by-side cells only from far corners, about once in 700 games;
+        // nearer pits, which the spacing forbids, would do so in most games.
+        int sideBySide = 0;
+        for (int i = 0; i < 20; i++)
+        {
+            (int x, int y)[] pits = Game.Cells(game.Send(Game.Play.Append("show Pits").Append("set MoneyInput 1000000").Append("wait 5.2").ToArray()), "InsectPit");
+            Assert.Equal(12, pits.Length);
+            sideBySide += pits.Count(p => pits.Contains((p.x + 1, p.y)) || pits.Contains((p.x, p.y + 1)));
+        }
+        Assert.InRange(sideBySide, 0, 1);
     }
 
     [Fact]
