@@ -44,10 +44,9 @@ public class AudioManager : MonoBehaviour
     /// zero until PauseMusic runs, so calling PlayMusic before that only re-enables the slider.
     /// </summary>
     private float startVolMusic;
-    private void Start()
+    private void Awake()
     {
-        // Set in Start, so another script's Start that reads Instance depends on running after
-        // this one.
+        // Set in Awake, so every other script's Start that reads Instance finds it.
         Instance = this;
         YaktorCount = 0;
         if (IsMainMenu)
@@ -86,6 +85,11 @@ public class AudioManager : MonoBehaviour
         }
         MainMusic.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         TimerMusic.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        SadMusic.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+        MenuMusic.release();
+        MainMusic.release();
+        TimerMusic.release();
+        SadMusic.release();
     }
     public void PlayOneShot(EventReference sound, Vector3 position) 
     {

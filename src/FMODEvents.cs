@@ -29,11 +29,10 @@ public class FMODEvents : MonoBehaviour
     [field: SerializeField] public EventReference ArrayYaktor { get; private set; }
 
 
-    private void Start()
+    private void Awake()
     {
-        // Assigned in Start. A caller's Start that reads instance may see null if it runs first,
-        // such as ElectricMenuLights binding its Shesternya event. If several of these components
-        // exist, the last one to start wins.
+        // Assigned in Awake, so every caller's Start sees it, such as ElectricMenuLights binding its
+        // Shesternya event. If several of these components exist, the last one to wake wins.
         instance = this;
     }
 }

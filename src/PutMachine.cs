@@ -24,7 +24,9 @@ public class PutMachine : MonoBehaviour
         sprRend = obj.GetComponent<SpriteRenderer>();
         ObjectToPut.gameObject.SetActive(true);
         IsPutting = true;
-        // A very long shake keeps the preview wobbling for the whole placement.
+        // A very long shake keeps the preview wobbling for the whole placement; the last
+        // placement's shake is killed first.
+        obj.transform.DOKill();
         obj.transform.DOShakeRotation(1000, 1, 10, 90, true);
     }
 

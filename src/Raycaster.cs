@@ -630,6 +630,7 @@ public class Raycaster : MonoBehaviour
             AudioSettings.IsMusicVolumeCanChange = true;
             AudioSettings.SoundVolume = CurrSoundVol;
             OfficeMus.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            OfficeMus.release();
         }
     }
 
@@ -639,6 +640,7 @@ public class Raycaster : MonoBehaviour
         AudioSettings.SoundVolume = CurrSoundVol;
 
         OfficeMus.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        OfficeMus.release();
         StartCoroutine(AudioManager.Instance.PlayTimerMusicC());
         StartCoroutine(AudioManager.Instance.PlayMusic());
 

@@ -56,6 +56,7 @@ public class TimerTests
         game.Send("set MoneyInput 1000000", "wait 5.2");
         printed = game.Send(Game.Play.Append("set TimerInput 5").Append("wait 3").ToArray());
         Assert.Single(printed.Split('\n'), l => l == "IS WORKING");
+        Assert.Single(printed.Split('\n'), l => l == "HALLLF");
     }
 
     [Fact]

@@ -15,7 +15,7 @@ namespace FMOD.Studio
     internal sealed class EventState
     {
         public string path;
-        public bool playing, paused;
+        public bool playing, paused, released;
         public float volume = 1;
         public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
     }
@@ -30,7 +30,9 @@ namespace FMOD.Studio
         public void getVolume(out float volume) => volume = state?.volume ?? 0;
         public void setPaused(bool paused) { if (state != null) state.paused = paused; }
         public void setParameterByName(string name, float value) { if (state != null) state.parameters[name] = value; }
-        public bool isValid() => state != null;
+        public bool isValid() => state != null && !state.released;
+        /// <summary>Frees the instance (the game stops it first); copies of the handle are no longer valid.</summary>
+        public void release() { if (state != null) FMODUnity.RuntimeManager.Release(state); }
     }
 
     internal sealed class BusState
@@ -77,6 +79,12 @@ namespace FMODUnity
             EventState state = new EventState { path = reference.Path };
             instances.Add(state);
             return new EventInstance { state = state };
+        }
+
+        internal static void Release(EventState state)
+        {
+            state.released = true;
+            instances.Remove(state);
         }
 
         public static void PlayOneShot(EventReference reference, Vector3 position) => oneShots.Add(reference.Path);
