@@ -66,7 +66,6 @@ public class SpawnerInsects : MonoBehaviour
         // ToSpawn grows on each rejected position, so the loop retries until InsectsCount pits are
         // placed, up to a hundred tries a pit; a field too crowded for the spacing gets as many as fit.
         float ToSpawn = InsectsCount;
-        CurrentInsectsCount = ToSpawn;
         ResetTilePoses();
         for (int i = 0; i < ToSpawn; i++)
         {
@@ -82,10 +81,6 @@ public class SpawnerInsects : MonoBehaviour
                 {
                     IsAbleToSpawn = false;
                     break;
-                }
-                if (Vector2.Distance(newPos, TilePoses[j]) > DistanceBetweenPits && !pitTiles.Contains(PitMap.GetTile(PitMap.WorldToCell(newPos))))
-                {
-                    IsAbleToSpawn = true;
                 }
             }
             if (IsAbleToSpawn)
