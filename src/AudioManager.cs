@@ -118,7 +118,7 @@ public class AudioManager : MonoBehaviour
     /// <summary>
     /// Same fade-out for TimerMusic, storing its starting volume in startTimerMusicVol.
     /// </summary>
-    public IEnumerator PauseMusicС()
+    public IEnumerator PauseTimerMusicC()
     {
         AudioSettings.IsMusicVolumeCanChange = false;
 

@@ -21,7 +21,7 @@ public class BadEnd : MonoBehaviour
     /// <summary>
     /// Makes sure the fade starts only once while Update keeps running.
     /// </summary>
-    bool Is = false;
+    bool IsFadeStarted = false;
     int CurrentPointIndex = 1;
 
     [Range(0f, 1f)] private float t;
@@ -34,10 +34,10 @@ public class BadEnd : MonoBehaviour
             cam.transform.position = Vector3.Lerp(points[CurrentPointIndex - 1].position, points[CurrentPointIndex].position, t);
           cam.transform.position = new Vector3(cam.transform.position.x, cam.transform.position.y, -10);
         }
-        if (CurrentPointIndex == points.Length && !Is) 
+        if (CurrentPointIndex == points.Length && !IsFadeStarted) 
         {
           BlackImage.DOFade(1, 1f).OnComplete( () => { StartCoroutine(End()); });
-          Is = true;
+          IsFadeStarted = true;
         }
 
         // t keeps advancing after the last point, but the index rises by exactly one per segment,

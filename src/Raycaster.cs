@@ -616,7 +616,7 @@ public class Raycaster : MonoBehaviour
         EventInstance temp = RuntimeManager.CreateInstance(FMODEvents.instance.OfficeMusic);
         Mus = temp;
         Mus.start();
-        StartCoroutine(AudioManager.Instance.PauseMusicС());
+        StartCoroutine(AudioManager.Instance.PauseTimerMusicC());
         StartCoroutine(AudioManager.Instance.PauseMusic());
     }
 

@@ -140,14 +140,14 @@ public class Timer : MonoBehaviour
         // check keeps an unknown point from firing.
         if (FullTime <= CurrentNearestEvent && TimerEvents.Contains(FindEventByTimePoint(CurrentNearestEvent)))
         {
-            UnityEventWithTimePoint currupUnityEventWithTimePoint = FindEventByTimePoint(CurrentNearestEvent);
-            currupUnityEventWithTimePoint.Event.AddListener(Ex);
-            currupUnityEventWithTimePoint.Event.Invoke();
+            UnityEventWithTimePoint currentEvent = FindEventByTimePoint(CurrentNearestEvent);
+            currentEvent.Event.AddListener(Ex);
+            currentEvent.Event.Invoke();
 
 
             // Removed before picking the next point so the same event cannot be chosen again.
-            TimerEvents.Remove(currupUnityEventWithTimePoint);
-            currupUnityEventWithTimePoint.Event = null;
+            TimerEvents.Remove(currentEvent);
+            currentEvent.Event = null;
             CurrentNearestEvent = GetTheNearestEvent(FullTime);
         }
 
@@ -237,11 +237,11 @@ public class Timer : MonoBehaviour
         // The list shrinks while iterating, so the element after a removed one is skipped.
         for (int i = 0; i < TimerEventsForInspector.Count; i++)
         {
-            UnityEventWithTimePoint currupUnityEventWithTimePoint = TimerEventsForInspector[i];
+            UnityEventWithTimePoint currentEvent = TimerEventsForInspector[i];
             if (TimerEventsForInspector[i].TimePoint == TimePoint)
             {
                 wasFound = true;
-                TimerEventsForInspector.Remove(currupUnityEventWithTimePoint);
+                TimerEventsForInspector.Remove(currentEvent);
                 FileHandler.DeleteFile(filename + ".json");
                 FileHandler.SaveToJSON<UnityEventWithTimePoint>(TimerEventsForInspector, filename + ".json");
             }
@@ -257,12 +257,12 @@ public class Timer : MonoBehaviour
     [ProButton]
     public void GetAllEvents()
     {
-        List<UnityEventWithTimePoint> TimerEventsForInspector1 = FileHandler.ReadFromJSON<UnityEventWithTimePoint>(filename + ".json");
-        if (TimerEventsForInspector1.Count > 0)
-            for (int i = 0; i < TimerEventsForInspector1.Count; i++)
+        List<UnityEventWithTimePoint> SavedEvents = FileHandler.ReadFromJSON<UnityEventWithTimePoint>(filename + ".json");
+        if (SavedEvents.Count > 0)
+            for (int i = 0; i < SavedEvents.Count; i++)
             {
-                UnityEventWithTimePoint currupUnityEventWithTimePoint = TimerEventsForInspector1[i];
-                Debug.Log("Event at " + currupUnityEventWithTimePoint.TimePoint);
+                UnityEventWithTimePoint currentEvent = SavedEvents[i];
+                Debug.Log("Event at " + currentEvent.TimePoint);
             }
         else
             Debug.Log("No events left!");
@@ -280,7 +280,7 @@ public class Timer : MonoBehaviour
     {
         BlackImage.gameObject.SetActive(true);
 
-        StartCoroutine(AudioManager.Instance.PauseMusicС());
+        StartCoroutine(AudioManager.Instance.PauseTimerMusicC());
         BlackImage.DOFade(1, 1.5f).OnComplete(() => { OnBadEnd.Invoke(); });
 
 
