@@ -119,9 +119,8 @@ public class ElectricMenuLights : MonoBehaviour
     {
         FirePrefab = firePrefab.FirePrefab;
 
-        GameObject fire = Instantiate(FirePrefab, transform.position, Quaternion.identity);
-        fire.transform.localScale = FireScale;
-        Fire = fire;
+        Fire = Instantiate(FirePrefab, transform.position, Quaternion.identity);
+        Fire.transform.localScale = FireScale;
         Fire.gameObject.SetActive(true);
     }
 

@@ -51,7 +51,7 @@ public class EnergyCount : MonoBehaviour
     private void Update()
     {
        
-        text.text = Count.ToString() ?? "";
+        text.text = Count.ToString();
         animator.SetBool("IsMakingEnergy", IsEnergyIncreasing);
 
         if (IsEnergyIncreasing && sequence == null) 

@@ -59,8 +59,7 @@ public static class FileHandler
         {
             using (StreamReader reader = new StreamReader(path))
             {
-                string content = reader.ReadToEnd();
-                return content;
+                return reader.ReadToEnd();
             }
         }
         return "";

@@ -29,9 +29,8 @@ public class InsectInStove : Machine
         // The fire object is created hidden-agnostic here and only shown when the timer reports a
         // bad ending.
         Timer.OnBadEnd.AddListener(BadEnd);
-        GameObject GO = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
-        GO.transform.localScale = FireScale;
-        Fire = GO;
+        Fire = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
+        Fire.transform.localScale = FireScale;
         // Relies on child order: child 1 holds particle systems, child 2 the Light2D.
         light = transform.GetChild(2).GetComponent<UnityEngine.Rendering.Universal.Light2D>();
         animator = GetComponent<Animator>();

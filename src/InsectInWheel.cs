@@ -34,9 +34,8 @@ public class InsectInWheel : Machine
     {
         FirePrefab = FirePrefabReference.FirePrefab;
         Timer.OnBadEnd.AddListener(BadEnd);
-        GameObject GO = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
-        GO.transform.localScale = FireScale;
-        Fire = GO;
+        Fire = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
+        Fire.transform.localScale = FireScale;
         animator = GetComponent<Animator>();
         // Child 1 holds the three coloured lights and child 3 the four pose holders; their counts
         // must match the array sizes below.

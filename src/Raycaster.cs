@@ -300,7 +300,7 @@ public class Raycaster : MonoBehaviour
         }
         RaycastHit2D raycast = Raycast();
 
-		if (raycast && raycast)
+		if (raycast)
         {
             if (raycast.transform.tag == "Pit" || raycast.transform.tag == "PitWithInsects" || raycast.transform.tag == "Box" || raycast.transform.tag == "Digger")
             {
@@ -334,7 +334,7 @@ public class Raycaster : MonoBehaviour
 
 		// The text is hidden when the ray hits nothing, or hits something other than the four
 		// objects that show it. The && binds tighter than ||, so a miss alone is enough.
-		if (raycast && raycast.transform.tag != "InsectsWheel" && raycast && raycast.transform.tag != "Stove" && raycast.transform.tag != "Yaktor" && raycast.transform.tag != "Upgrader" || !raycast)
+		if (raycast && raycast.transform.tag != "InsectsWheel" && raycast.transform.tag != "Stove" && raycast.transform.tag != "Yaktor" && raycast.transform.tag != "Upgrader" || !raycast)
 		{
 			if (text.gameObject.activeSelf)
 			{
@@ -474,7 +474,7 @@ public class Raycaster : MonoBehaviour
                     ReloadGrass reload = new ReloadGrass(map, pos);
                     StartCoroutine(SpawnerInsects.GrassReload(reload));
                 }
-                AudioManager.Instance.PlayOneShot(FMODEvents.instance.Digging, new Vector3(Shovel.position.x, Shovel.position.y, Shovel.position.z));
+                AudioManager.Instance.PlayOneShot(FMODEvents.instance.Digging, Shovel.position);
                 Shovel.DOShakeRotation(100, 1.5f, 10, 90, true);
 				// Blocks a new dig from starting for 0.33 s while this one finishes.
 				StartCoroutine(ShovelReload(0.33f));
@@ -613,8 +613,7 @@ public class Raycaster : MonoBehaviour
         AudioSettings.IsSoundVolumeCanChange = false;
 
         AudioSettings.SoundVolume = 0;
-        EventInstance temp = RuntimeManager.CreateInstance(FMODEvents.instance.OfficeMusic);
-        Mus = temp;
+        Mus = RuntimeManager.CreateInstance(FMODEvents.instance.OfficeMusic);
         Mus.start();
         StartCoroutine(AudioManager.Instance.PauseTimerMusicC());
         StartCoroutine(AudioManager.Instance.PauseMusic());
@@ -668,9 +667,8 @@ public class Raycaster : MonoBehaviour
 
 	void ShakeContractCups()
     {
-        foreach (var cup in Cups)
+        foreach (Transform Cup in Cups)
         {
-            Transform Cup = (Transform)cup;
             Vector3 currPos = Cup.position;
             Cup.DOShakePosition(1, 4, 10, 90, false, true).ChangeEndValue(currPos, -1, false);
         }

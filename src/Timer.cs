@@ -261,8 +261,7 @@ public class Timer : MonoBehaviour
         if (SavedEvents.Count > 0)
             for (int i = 0; i < SavedEvents.Count; i++)
             {
-                UnityEventWithTimePoint currentEvent = SavedEvents[i];
-                Debug.Log("Event at " + currentEvent.TimePoint);
+                Debug.Log("Event at " + SavedEvents[i].TimePoint);
             }
         else
             Debug.Log("No events left!");

@@ -23,9 +23,8 @@ public class YaktorEnergy : Machine
         FirePrefab = FirePrefabReference.FirePrefab;
         Timer.OnBadEnd.AddListener(BadEnd);
 
-        GameObject fire = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
-        fire.transform.localScale = FireScale;
-        Fire = fire;
+        Fire = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
+        Fire.transform.localScale = FireScale;
 
         animator = GetComponent<Animator>();
         CurrentLifeTime = machine.LifeTime;
