@@ -26,8 +26,8 @@ public class InsectInStove : Machine
     private void Start()
     {
         FirePrefab = FirePrefabReference.FirePrefab;
-        // The fire object is created hidden-agnostic here and only shown when the timer reports a
-        // bad ending.
+        // The fire object is created here, hidden, and only shown when the timer reports a bad
+        // ending.
         Timer.OnBadEnd.AddListener(BadEnd);
         Fire = Instantiate(FirePrefab, transform.position, Quaternion.Euler(new Vector3(0, 0, Random.Range(-28f, 28f))));
         Fire.transform.localScale = FireScale;
